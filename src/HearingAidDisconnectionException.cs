@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+
+namespace DORRAVEL.Comms
+{
+    /// <summary>
+    /// Represents an exception that occurs when the hearing aid is disconnected during a programming session.
+    /// </summary>
+    public class HearingAidDisconnectionException : IOException
+    {
+        /// <summary>
+        /// Derives from IOException, so callers that catch IOException will also catch a
+        /// disconnection.
+        /// </summary>
+        public HearingAidDisconnectionException()
+            : this("Hearing aid was unexpectedly disconnected") { }
+
+        public HearingAidDisconnectionException(string message)
+            : base(message) { }
+
+        public HearingAidDisconnectionException(string message, Exception inner)
+            : base(message, inner) { }
+    }
+}
