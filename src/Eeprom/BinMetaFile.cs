@@ -95,9 +95,12 @@ namespace DORRAVEL.Comms.Eeprom
 
                 var (prefix, suffix) = GetStreamNameParts(referenceStreamName);
 
-                // The search pattern is prefix*suffix, so "app*" also matches unrelated files such
-                // as "apple.bin".
-                return Directory.EnumerateFiles(directory, prefix + "*" + suffix);
+                // The search pattern prefix*suffix also matches unrelated files such as "apple.bin",
+                // so only names with the reference's own prefix are kept, in ordinal name order so
+                // that the reference file comes first on every file system.
+                return Directory.EnumerateFiles(directory, prefix + "*" + suffix, new EnumerationOptions { MatchCasing = MatchCasing.CaseInsensitive })
+                    .Where(name => GetStreamNameParts(name).prefix == prefix)
+                    .OrderBy(name => name, StringComparer.Ordinal);
             }
 
             public Stream GetStream(string streamName)
@@ -119,12 +122,11 @@ namespace DORRAVEL.Comms.Eeprom
             {
                 var (prefix, suffix) = GetStreamNameParts(referenceStreamName);
 
-                // Resource names usually carry a namespace prefix. StartsWith is ordinal and
-                // case-sensitive here, so the prefix must include that namespace to match
-                // anything.
+                // Resource names usually carry a namespace prefix, so the reference name must
+                // include that namespace to match anything.
                 return manifestAssembly.GetManifestResourceNames()
-                    .Where(name => name.StartsWith(prefix))
-                    .Where(name => name.EndsWith(suffix));
+                    .Where(name => name.EndsWith(suffix))
+                    .Where(name => GetStreamNameParts(name).prefix == prefix);
             }
 
             public Stream GetStream(string streamName)
