@@ -4,7 +4,6 @@ using DORRAVEL.Comms.Eeprom;
 using SimulatedProgrammer;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -97,7 +96,7 @@ namespace Example
 
         private static Task<EepromFile> Load(string fileName)
         {
-            return BinFile.ReadFileAsync(Path.GetFullPath(fileName));
+            return BinFile.ReadFileAsync(fileName);
         }
 
         /// <summary>

@@ -9,7 +9,8 @@ namespace DORRAVEL.Comms.Tests
 {
     /// <summary>
     /// Loading EEPROM images from .bin files and resources, inspecting them and comparing them.
-    /// Each test writes its .bin files into a folder of its own.
+    /// Each test writes its .bin files into a folder of its own; the bare-name test also copies one,
+    /// under that folder's unique name, into the current directory for the time it runs.
     /// </summary>
     public class EepromTests : IDisposable
     {
@@ -77,6 +78,21 @@ namespace DORRAVEL.Comms.Tests
             Assert.Equal(0x50, Assert.Single((await BinFile.ReadFileAsync(upperCase)).Blocks).StartAddress);
         }
 
+        [Fact]
+        public async Task ReadFileAsync_ReadsABareFileNameFromTheCurrentDirectory()
+        {
+            var name = Path.GetFileName(folder) + ".bin";
+            File.Copy(WriteBin("app.bin", 0x10, 1), name);
+            try
+            {
+                Assert.Equal(0x10, Assert.Single((await BinFile.ReadFileAsync(name)).Blocks).StartAddress);
+            }
+            finally
+            {
+                File.Delete(name);
+            }
+        }
+
         [Theory]
         [InlineData("app.txt", typeof(ArgumentException))]
         [InlineData("app.xymem.bin", typeof(NotSupportedException))]
@@ -103,8 +119,9 @@ namespace DORRAVEL.Comms.Tests
         public async Task ReadManifestContentAsync_ReadsAnEmbeddedImageByAssemblyOrByType()
         {
             const string name = "DORRAVEL.Comms.Tests.Data.image.bin";
+            const string upperCaseName = "DORRAVEL.Comms.Tests.Data.FIRMWARE.BIN";
 
-            foreach (var image in new[] { await BinFile.ReadManifestContentAsync(name, typeof(EepromTests).Assembly), await BinFile.ReadManifestContentAsync(name, typeof(EepromTests)) })
+            foreach (var image in new[] { await BinFile.ReadManifestContentAsync(name, typeof(EepromTests).Assembly), await BinFile.ReadManifestContentAsync(name, typeof(EepromTests)), await BinFile.ReadManifestContentAsync(upperCaseName, typeof(EepromTests)) })
             {
                 var block = Assert.Single(image.Blocks);
                 Assert.Equal(0x10, block.StartAddress);

@@ -93,6 +93,12 @@ namespace DORRAVEL.Comms.Eeprom
             {
                 var directory = Path.GetDirectoryName(referenceStreamName);
 
+                // A bare file name has no directory part: it names a file in the current directory.
+                if (directory == string.Empty)
+                {
+                    directory = ".";
+                }
+
                 var (prefix, suffix) = GetStreamNameParts(referenceStreamName);
 
                 // The search pattern prefix*suffix also matches unrelated files such as "apple.bin",
@@ -125,7 +131,7 @@ namespace DORRAVEL.Comms.Eeprom
                 // Resource names usually carry a namespace prefix, so the reference name must
                 // include that namespace to match anything.
                 return manifestAssembly.GetManifestResourceNames()
-                    .Where(name => name.EndsWith(suffix))
+                    .Where(name => name.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
                     .Where(name => GetStreamNameParts(name).prefix == prefix);
             }
 
