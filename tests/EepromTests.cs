@@ -121,12 +121,15 @@ namespace DORRAVEL.Comms.Tests
             const string name = "DORRAVEL.Comms.Tests.Data.image.bin";
             const string upperCaseName = "DORRAVEL.Comms.Tests.Data.FIRMWARE.BIN";
 
-            foreach (var image in new[] { await BinFile.ReadManifestContentAsync(name, typeof(EepromTests).Assembly), await BinFile.ReadManifestContentAsync(name, typeof(EepromTests)), await BinFile.ReadManifestContentAsync(upperCaseName, typeof(EepromTests)) })
+            // image.pmem.bin is embedded before image.bin, yet image.bin comes first.
+            foreach (var image in new[] { await BinFile.ReadManifestContentAsync(name, typeof(EepromTests).Assembly), await BinFile.ReadManifestContentAsync(name, typeof(EepromTests)) })
             {
-                var block = Assert.Single(image.Blocks);
-                Assert.Equal(0x10, block.StartAddress);
-                Assert.Equal(new byte[] { 1, 2, 3, 4 }, block.GetByteData());
+                Assert.Equal(new[] { 0x10, 0x20 }, image.Blocks.Select(b => b.StartAddress));
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, image.Blocks[0].GetByteData());
+                Assert.Equal(name, image.Description);
             }
+
+            Assert.Equal(0x10, Assert.Single((await BinFile.ReadManifestContentAsync(upperCaseName, typeof(EepromTests))).Blocks).StartAddress);
         }
 
         [Fact]

@@ -129,10 +129,12 @@ namespace DORRAVEL.Comms.Eeprom
                 var (prefix, suffix) = GetStreamNameParts(referenceStreamName);
 
                 // Resource names usually carry a namespace prefix, so the reference name must
-                // include that namespace to match anything.
+                // include that namespace to match anything. The listing follows the order in which
+                // the resources were embedded, so names are given in ordinal order here too.
                 return manifestAssembly.GetManifestResourceNames()
                     .Where(name => name.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
-                    .Where(name => GetStreamNameParts(name).prefix == prefix);
+                    .Where(name => GetStreamNameParts(name).prefix == prefix)
+                    .OrderBy(name => name, StringComparer.Ordinal);
             }
 
             public Stream GetStream(string streamName)
