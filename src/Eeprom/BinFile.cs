@@ -146,9 +146,9 @@ namespace DORRAVEL.Comms.Eeprom
         {
             // Takes the second-to-last extension: "a.ymem.bin" gives ".ymem"; "a.bin" gives "",
             // which returns null.
-            var lowerCaseFileName = Path.GetExtension(Path.GetFileNameWithoutExtension(fileName)).ToLowerInvariant();
+            var memorySpaceExtension = Path.GetExtension(Path.GetFileNameWithoutExtension(fileName)).ToLowerInvariant();
 
-            switch (lowerCaseFileName)
+            switch (memorySpaceExtension)
             {
                 case ".xmem":
 
@@ -170,7 +170,7 @@ namespace DORRAVEL.Comms.Eeprom
 
                     // Any other extension ending in "mem" is rejected, so a mistyped space fails
                     // loudly instead of loading with no space.
-                    if (lowerCaseFileName.EndsWith("mem"))
+                    if (memorySpaceExtension.EndsWith("mem"))
                     {
                         throw new ArgumentException("File name specifies an unrecognised memory space");
                     }

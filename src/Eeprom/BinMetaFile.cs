@@ -62,9 +62,9 @@ namespace DORRAVEL.Comms.Eeprom
             }
 
             // Remove memory space extension (if found)
-            var split = Path.GetExtension(prefix).ToLowerInvariant();
+            var memorySpaceExtension = Path.GetExtension(prefix).ToLowerInvariant();
 
-            if (split.EndsWith("mem"))
+            if (memorySpaceExtension.EndsWith("mem"))
             {
                 prefix = Path.GetFileNameWithoutExtension(prefix);
             }
