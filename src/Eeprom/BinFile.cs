@@ -86,7 +86,7 @@ namespace DORRAVEL.Comms.Eeprom
                         // gives X.
                         var space = InferMemorySpace(streamName);
 
-                        return (EepromFile)new BinFile(streamName, await ReadBlocks(s, space));
+                        return new BinFile(streamName, await ReadBlocks(s, space));
                     }
                 }));
 
