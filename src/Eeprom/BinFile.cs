@@ -58,7 +58,7 @@ namespace DORRAVEL.Comms.Eeprom
                 // BitConverter uses the machine's byte order, which is little-endian on the usual
                 // .NET Framework hosts.
                 var address = BitConverter.ToInt32(intsBuffer, 0);
-                var count = BitConverter.ToInt32(intsBuffer, 4);
+                var count = BitConverter.ToInt32(intsBuffer, sizeof(int));
 
                 // Read block data
                 var blockData = new byte[count];
