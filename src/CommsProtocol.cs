@@ -1,10 +1,10 @@
 namespace DORRAVEL.Comms
 {
+    /// <summary>
+    /// The wire protocol used to talk to the hearing aid.
+    /// </summary>
     public enum CommsProtocol
     {
-        /// <summary>
-        /// The wire protocol used to talk to the hearing aid.
-        /// </summary>
         Sda,
 
         I2C

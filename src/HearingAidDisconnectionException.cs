@@ -6,12 +6,12 @@ namespace DORRAVEL.Comms
     /// <summary>
     /// Represents an exception that occurs when the hearing aid is disconnected during a programming session.
     /// </summary>
+    /// <remarks>
+    /// Derives from IOException, so callers that catch IOException will also catch a
+    /// disconnection.
+    /// </remarks>
     public class HearingAidDisconnectionException : IOException
     {
-        /// <summary>
-        /// Derives from IOException, so callers that catch IOException will also catch a
-        /// disconnection.
-        /// </summary>
         public HearingAidDisconnectionException()
             : this("Hearing aid was unexpectedly disconnected") { }
 

@@ -1,10 +1,10 @@
 namespace DORRAVEL.Comms
 {
+    /// <summary>
+    /// Identifies the kind of programming cable.
+    /// </summary>
     public enum ProgrammerCable
     {
-        /// <summary>
-        /// Identifies the kind of programming cable.
-        /// </summary>
         Blue,
 
         Red

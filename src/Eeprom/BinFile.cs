@@ -117,7 +117,7 @@ namespace DORRAVEL.Comms.Eeprom
         public override string Description => FileName;
 
         /// <summary>
-        /// Reads the first block, so it throws if the file has no blocks or the first block is 9
+        /// Reads the first block, so it throws if the file has no blocks or the first block is 8
         /// bytes or shorter.
         /// </summary>
         public override string FileSystemName
