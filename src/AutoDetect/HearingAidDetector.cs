@@ -1,5 +1,3 @@
-using DORRAVEL.Comms;
-using DORRAVEL.Comms.AutoDetect;
 using DynamicHearing.Eulear.EulearApi;
 using System;
 using System.Collections.Generic;
